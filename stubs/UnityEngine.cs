@@ -416,9 +416,10 @@ namespace UnityEngine
             routines.Clear();
         }
 
+        // Checked as each is reached, since a call may hide or destroy the ones after it.
         private static IEnumerable<MonoBehaviour> Live()
         {
-            return objects.ToArray().Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray()
+            return objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray()
                 .Where(b => !b.destroyed && b.gameObject.activeInHierarchy);
         }
 
