@@ -45,6 +45,7 @@ public static class Scenes
         customerObject.AddComponent<SpriteRenderer>().sprite = Resources.LoadAll<Sprite>("Images/Customers/Customers")[0];
         Responsive responsive = customerObject.AddComponent<Responsive>();
         responsive.xposfrac = 1.21f;
+        customerObject.transform.localPosition = new Vector3(responsive.xposfrac * Screen.width, 0, 0);
         Customer customer = customerObject.AddComponent<Customer>();
         customer.timer = customerObject.AddComponent<Timer>();
 
