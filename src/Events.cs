@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using System.Globalization;
 
 /// <summary>
 /// UI callbacks for product buttons, the calculator, pause and scene changes.
@@ -213,9 +214,11 @@ public class Events : MonoBehaviour
         }
         else if(number == -2) // mean OK
         {
-            // The placeholder is checked first because parsing it would throw. A correct entry
-            // such as "9.5" must equal totalPrice exactly.
-            if(refTotalPriceField.text != "Enter Total Price...." && float.Parse(refTotalPriceField.text) == refBasket.totalPrice)
+            // The placeholder, or text such as "7.." that doesn't parse, counts as wrong. The
+            // point key always types "." whatever the device's culture. A correct entry such as
+            // "9.5" must equal totalPrice exactly.
+            float enteredPrice;
+            if(refTotalPriceField.text != "Enter Total Price...." && float.TryParse(refTotalPriceField.text, NumberStyles.Float, CultureInfo.InvariantCulture, out enteredPrice) && enteredPrice == refBasket.totalPrice)
             {
                 AudioManager.instance.audioSourceCustomer.PlayOneShot(AudioManager.instance.sfxRigthTotalPrice);
                 Debug.Log("Good you entered the rigth total price");

@@ -279,6 +279,20 @@ public class GameTests
         Player.Run("Events.OnCulculatorNumberClick 7");
         Player.Run("Events.OnCulculatorNumberClick -3");
         Assert.Equal("7.", TextOf("TotalPrice"));
+        Heard();
+        TypeTotal(".");
+        Assert.Contains("sfxWrongTotalPrice", Heard());
+
+        // On a device that writes 2,5 the point key still types a decimal point.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        TheBasket.totalPrice = 2.5f;
+        TypeTotal("2.5");
+        CultureInfo.CurrentCulture = culture;
+        Assert.Contains("sfxRigthTotalPrice", Heard());
     }
 
     [Fact]
