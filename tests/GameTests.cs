@@ -90,7 +90,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_PlayClicksAndLoadsStages()
+    public void PlayClicksAndLoadsStages()
     {
         Load("main");
         Player.Run("Main.Play");
@@ -99,7 +99,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_SettingsDialogOpensAndCloses()
+    public void SettingsDialogOpensAndCloses()
     {
         Load("main");
         Player.Run("Main.ShowDialogConfig true");
@@ -111,7 +111,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_MenuLinksOpenPages()
+    public void MenuLinksOpenPages()
     {
         Load("main");
         Player.Run("Main.facebookButton");
@@ -123,7 +123,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_ResetWipesSavesAndReturnsToSettings()
+    public void ResetWipesSavesAndReturnsToSettings()
     {
         Load("main");
         SaveManager.Instance.Save(2, 3);
@@ -155,7 +155,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_ExitQuitsOrReturnsToSettings()
+    public void ExitQuitsOrReturnsToSettings()
     {
         Load("main");
         Player.Run("Main.ShowDialogConfig true");
@@ -170,7 +170,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_LevelStartGreetsAndSlidesInTheBasket()
+    public void LevelStartGreetsAndSlidesInTheBasket()
     {
         Load("Level", 6);
         Basket basket = TheBasket;
@@ -202,7 +202,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_ServingCountsDownHidesOrDestroysAndOpensTheCalculator()
+    public void ServingCountsDownHidesOrDestroysAndOpensTheCalculator()
     {
         Load("Level", 6);
         Basket basket = TheBasket;
@@ -241,7 +241,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_RightTotalScoresAndWalksTheCustomerOut()
+    public void RightTotalScoresAndWalksTheCustomerOut()
     {
         Load("Level");
         WaitBasketIn();
@@ -296,7 +296,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_FiveCustomersThenStarsFromTheServingTime()
+    public void FiveCustomersThenStarsFromTheServingTime()
     {
         Load("Level");
         for (int i = 0; i < 5; i++)
@@ -337,7 +337,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_PauseFreezesAndResumes()
+    public void PauseFreezesAndResumes()
     {
         Load("Level");
         Player.Run("wait 0.3");
@@ -368,7 +368,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_ReplayAndLoadScene()
+    public void ReplayAndLoadScene()
     {
         Load("Level", 3);
         Player.Run("Events.ReplayTheGame");
@@ -379,7 +379,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_GoToStagesSavesStarsUnlessLost()
+    public void GoToStagesSavesStarsUnlessLost()
     {
         Load("Level", 3);
         Player.Run("Events.GoToStages");
@@ -396,7 +396,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_NextLevelSavesAndLoadsTheNextOrFinish()
+    public void NextLevelSavesAndLoadsTheNextOrFinish()
     {
         Load("Level", 23);
         TheCustomer.starsLevel = 3;
@@ -440,7 +440,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_FinishShowsAdsAndLinks()
+    public void FinishShowsAdsAndLinks()
     {
         Load("Finish");
         string heard = Heard();
@@ -457,7 +457,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_BoubbleShowsAProduct()
+    public void BoubbleShowsAProduct()
     {
         Load("Level");
         Boubble boubble = Obj("Boubble").GetComponent<Boubble>();
@@ -472,7 +472,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_AudioManagerIsFoundAndPlays()
+    public void AudioManagerIsFoundAndPlays()
     {
         Load("Level");
         AudioManager first = AudioManager.instance;
