@@ -62,17 +62,17 @@ public class Product {
 
 
         }
-        Text[] products = productReference.GetComponentsInChildren<Text>();//get all the text object in product's children
-        Text[] productCalculator = modelCalculator.GetComponentsInChildren<Text>();//get all the text object in product's children
+        Text[] productTexts = productReference.GetComponentsInChildren<Text>();//get all the text object in product's children
+        Text[] productTextsCalculator = modelCalculator.GetComponentsInChildren<Text>();//get all the text object in product's children
         
         Image[] productImage = productReference.GetComponentsInChildren<Image>();//get all the image object in product's children
                    
         Image[] productImageCalculator = modelCalculator.GetComponentsInChildren<Image>();//get all the image object in product's children
 
         // Only the first shelf child named "Image" gets the sprite; later ones are skipped.
-        foreach (Image imageObj2 in productImage)
+        foreach (Image imageObj in productImage)
         {
-            if (imageObj2.name == "Image")
+            if (imageObj.name == "Image")
             {
                 // Sprites are sliced from one sheet and found by name, e.g. "products_3" for
                 // Bread.
@@ -84,7 +84,7 @@ public class Product {
                     Debug.Log("image name: "+spr.name);
                     if (spr.name == imageProductName)
                     {
-                        imageObj2.sprite = spr;
+                        imageObj.sprite = spr;
                         break;
                     }
                 }
@@ -92,9 +92,9 @@ public class Product {
             }
         }
         // Unlike the shelf loop, this sets every calculator child named "Image".
-        foreach (Image imageObjCalc2 in productImageCalculator)
+        foreach (Image imageObjCalc in productImageCalculator)
         {
-            if (imageObjCalc2.name == "Image")
+            if (imageObjCalc.name == "Image")
             {
                 Sprite[] spriteTable = Resources.LoadAll<Sprite>("Images/Background/Products/products");
 
@@ -104,12 +104,12 @@ public class Product {
                     Debug.Log("image name: "+spr.name);
                     if (spr.name == imageProductName)
                     {
-                        imageObjCalc2.sprite = spr;
+                        imageObjCalc.sprite = spr;
                     }
                 }
             }
         }
-        foreach (Text text in products)
+        foreach (Text text in productTexts)
         {
             if (text.name == "Quantity")
             {
@@ -123,7 +123,7 @@ public class Product {
             }
         }
 
-        foreach (Text text in productCalculator)
+        foreach (Text text in productTextsCalculator)
         {
             if (text.name == "Quantity")
             {
